@@ -88,6 +88,12 @@ namespace PersonalTeleports
             zpackage.Write(savedPos[1]);
         }
 
+        public void ClearPositions()
+        {
+            savedCount = 0;
+            haveShip = false;
+        }
+
         public void SaveShipPos(Vector3 shipPos)
         {
             lastShipPos = shipPos;

@@ -15,8 +15,13 @@ namespace PersonalTeleports
             // its own file.
             string fileName = $"PersonalTeleports_{__instance.GetPlayerID()}_{ZNet.instance.GetWorldUID()}.dat";
             string filePath = Path.Combine(BepInEx.Paths.ConfigPath, fileName);
-            // With no file yet, the in-memory positions are left as they are.
-            if (!File.Exists(filePath)) return;
+            // With no file yet, this character and world start with no saved positions.
+            if (!File.Exists(filePath))
+            {
+                if (PersonalTeleportsPlugin.instance != null)
+                    PersonalTeleportsPlugin.instance.ClearPositions();
+                return;
+            }
             byte[] bytes;
             try
             {

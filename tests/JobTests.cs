@@ -32,8 +32,7 @@ namespace PersonalTeleports.Tests
             player = NewPlayer(1);
             Player.m_localPlayer = player;
             At(1, 0, 0);
-            // 41 zero bytes read as no ship point and no back points.
-            host.GetComponent<PersonalTeleportsPlugin>().LoadFromPackage(new ZPackage(new byte[41]));
+            host.GetComponent<PersonalTeleportsPlugin>().ClearPositions();
             profile.SetHomePoint(new Vector3(100, 0, 0));
         }
 
@@ -119,8 +118,6 @@ namespace PersonalTeleports.Tests
         {
             string file = Path.Combine(Paths.ConfigPath, "PersonalTeleports_1_1.dat");
             Press(KeyCode.Home);
-            player.OnSpawned();
-            Assert.Equal(Start, Press(KeyCode.Insert));
             player.Save(new ZPackage());
             Assert.True(File.Exists(file));
             Assert.True(profile.SavePlayerToDisk());
@@ -136,6 +133,13 @@ namespace PersonalTeleports.Tests
             Press(KeyCode.Home);
             player.OnSpawned();
             Assert.Equal("(3.00, 0.00, 0.00)", Press(KeyCode.Insert));
+            // Another world with no file yet starts with no points.
+            host.GetComponent<PersonalTeleportsPlugin>().SaveShipPos(new Vector3(9, 0, 9));
+            ZNet.instance.m_worldUID = 2;
+            At(4, 0, 0);
+            player.OnSpawned();
+            Assert.Equal("(4.00, 0.00, 0.00)", Press(KeyCode.Insert));
+            Assert.Equal("(4.00, 0.00, 0.00)", Press(KeyCode.PageUp));
         }
 
         [Fact]
