@@ -59,7 +59,7 @@ namespace PersonalTeleports
             // The home key does nothing within this many units of the spawn point, so repeated
             // presses there cannot overwrite the back point with the spawn spot.
             safeDistance = Config.Bind("General", "Safe distance", 10f, "Minimal distance from spawn point, after which teleportation to home will be enabled. Used to protect of accidentaly overwriting last return point.");
-            Harmony harmony = Harmony.CreateAndPatchAll(Assembly.GetExecutingAssembly());
+            Harmony.CreateAndPatchAll(Assembly.GetExecutingAssembly());
         }
 
         /// <summary>
