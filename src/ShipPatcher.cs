@@ -20,8 +20,8 @@ namespace PersonalTeleports
                 // The offset is in ship space. Rotating it by the ship's rotation keeps the saved
                 // point in the same place relative to the hull whatever its heading.
                 Vector3 relativeBackSide = new Vector3(0.5f, 0.5f, 0f);
-                Vector3 backTransform = __instance.transform.position + __instance.transform.rotation * relativeBackSide;
-                PersonalTeleportsPlugin.instance.SaveShipPos(backTransform);
+                Vector3 backPosition = __instance.transform.position + __instance.transform.rotation * relativeBackSide;
+                PersonalTeleportsPlugin.instance.SaveShipPos(backPosition);
             }
         }
     }
