@@ -9,9 +9,9 @@ namespace HarmonyLib
     {
         extension(Harmony)
         {
-            public static Harmony CreateAndPatchAll(Assembly assembly, string harmonyInstanceId = null)
+            public static Harmony CreateAndPatchAll(Assembly assembly)
             {
-                Harmony harmony = new Harmony(harmonyInstanceId ?? Guid.NewGuid().ToString());
+                Harmony harmony = new Harmony(Guid.NewGuid().ToString());
                 harmony.PatchAll(assembly);
                 return harmony;
             }
